@@ -139,10 +139,9 @@ namespace Lornevia.ViewManagement.DepthAlarmProxy
 
         public string Description
         {
-            // Returns ComponentName, the same text as Name.
             get
             {
-                return ComponentName;
+                return ComponentDescription;
             }
         }
 
