@@ -19,24 +19,19 @@ namespace Lornevia.ViewManagement.DepthAlarmProxy.Example
                 Console.WriteLine("parameter {0} ({1}) = {2}", parameter.Name, parameter.Group, parameter.Value);
             }
 
-            IDepthAlarmProxy views = proxy;
-            var adapter = views.SaAlarmAdapter();
+            var adapter = proxy.SaAlarmAdapter();
             adapter.AlarmChanged += (sender, e) => Console.WriteLine("alarm {0}", adapter.IsAlarmActive ? "on" : "off");
-            views.ActiveSourceApplicationChanged += name => Console.WriteLine("active source {0}", name);
+            proxy.ActiveSourceApplicationChanged += name => Console.WriteLine("active source {0}", name);
 
             string line;
             while ((line = Console.ReadLine()) != null)
             {
                 var words = line.Split(' ');
-                if (line == "source")
+                if (words[0] == "source")
                 {
-                    integrator.DataSourceManager.SetActiveSourceApplication(new object());
+                    integrator.DataSourceManager.SetActiveSourceApplication(words.Length == 1 ? new object() : new RemoteApplication(words[1], integrator.BottomProfileManager));
                 }
-                else if (words.Length == 2 && words[0] == "source")
-                {
-                    integrator.DataSourceManager.SetActiveSourceApplication(new RemoteApplication(words[1], integrator.BottomProfileManager));
-                }
-                else if (words.Length == 3 && words[0] == "alarm" && (words[2] == "on" || words[2] == "off"))
+                else if (words.Length == 3 && words[0] == "alarm")
                 {
                     integrator.BottomProfileManager.Publish(words[1], words[2] == "on");
                 }

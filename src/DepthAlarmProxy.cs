@@ -239,6 +239,16 @@ namespace Lornevia.ViewManagement.DepthAlarmProxy
         protected override bool OnStop()
         {
             InvokeProcessStopped();
+            if (Integrator != null)
+            {
+                ServiceFactory.DataSourceManager(Integrator).RemoveDataSourceObserver(this);
+            }
+
+            if (_parameterProxySet != null)
+            {
+                _parameterProxySet.Unsubscribe();
+            }
+
             return true;
         }
 

@@ -15,9 +15,6 @@ namespace Lornevia.Viewmanagement.Utility
         void SetupSubscription();
     }
 
-    /// <summary>
-    /// Hands the alarm state of its server application to the views on the main window's thread.
-    /// </summary>
     public class SaAlarmSubscriber : ISaAlarmSubscriber, ISaAlarmAdapter, IProcessedDataSubscriber
     {
         private readonly IServiceProvider _integrator;

@@ -1,5 +1,5 @@
-// Stand-in for the host program that loads the depth alarm proxy: the host's interfaces that the
-// proxy calls, each with a small working service in its place. Not part of the product.
+// Stand-in for the host program that loads the proxy: the interfaces that the proxy calls, each
+// with a small working service. Not part of the product.
 
 namespace Lornevia.CommonAndInterfaces.Interop.Core
 {
@@ -25,6 +25,8 @@ namespace Lornevia.CommonAndInterfaces.Interop.ComManager
     public interface IDataSourceManager
     {
         void AddDataSourceObserver(IDataSourceObserver observer);
+
+        void RemoveDataSourceObserver(IDataSourceObserver observer);
     }
 
     public class DataSourceManager : IDataSourceManager
@@ -34,6 +36,11 @@ namespace Lornevia.CommonAndInterfaces.Interop.ComManager
         public void AddDataSourceObserver(IDataSourceObserver observer)
         {
             _observers.Add(observer);
+        }
+
+        public void RemoveDataSourceObserver(IDataSourceObserver observer)
+        {
+            _observers.Remove(observer);
         }
 
         public void SetActiveSourceApplication(object serverApplication)

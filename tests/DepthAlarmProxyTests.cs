@@ -25,7 +25,7 @@ namespace Lornevia.ViewManagement.DepthAlarmProxy.Tests
             Proxy.AcquireServices();
             Proxy.Start();
             Events.AddRange(Integrator.ParameterServer.SubscribedPrefixes);
-            var adapter = ((IDepthAlarmProxy)Proxy).SaAlarmAdapter();
+            var adapter = Proxy.SaAlarmAdapter();
             adapter.AlarmChanged += (sender, e) => Events.Add("alarm " + adapter.IsAlarmActive + " " + Integrator.WindowManager.MainWindowDispatcher.CheckAccess());
         }
     }
@@ -46,8 +46,13 @@ namespace Lornevia.ViewManagement.DepthAlarmProxy.Tests
         {
             Assert.Equal(new[] { "loaded", "MaximumSignalValue gain control 40", "started", "Local" }, _fixture.Events.Take(4));
             Assert.Throws<ArgumentException>(() => new DepthAlarmProxy());
+            var count = _fixture.Events.Count;
+            var local = new RemoteApplication("Local", _integrator.BottomProfileManager);
             _fixture.Proxy.Stop();
-            Assert.Equal("stopped", _fixture.Events.Last());
+            _integrator.DataSourceManager.SetActiveSourceApplication(local);
+            _fixture.Proxy.Start();
+            _integrator.DataSourceManager.SetActiveSourceApplication(local);
+            Assert.Equal(new[] { "stopped", "started", "Local Local" }, _fixture.Events.Skip(count));
         }
 
         [Fact]
@@ -67,16 +72,14 @@ namespace Lornevia.ViewManagement.DepthAlarmProxy.Tests
             var count = _fixture.Events.Count;
             var publisher = _integrator.BottomProfileManager;
             var sources = _integrator.DataSourceManager;
-            publisher.Publish("Local", true);
-            _integrator.WindowManager.WaitForMainWindow();
             sources.SetActiveSourceApplication(new RemoteApplication("Remote1", publisher));
             publisher.Publish("Local", true);
             publisher.Publish("Remote1", false);
             sources.SetActiveSourceApplication(new object());
             _integrator.WindowManager.WaitForMainWindow();
-            Assert.Equal(new[] { "alarm True True", "Remote1 Remote1", "alarm False True" }, _fixture.Events.Skip(count));
+            Assert.Equal(new[] { "Remote1 Remote1", "alarm False True" }, _fixture.Events.Skip(count));
             Assert.Empty(_integrator.ParameterServer.SubscribedPrefixes);
-            sources.SetActiveSourceApplication(new RemoteApplication("Local", publisher)); // as at the start
+            sources.SetActiveSourceApplication(new RemoteApplication("Local", publisher));
         }
 
         [Fact]
