@@ -27,7 +27,7 @@ namespace Lornevia.ViewManagement.DepthAlarmProxy
         /// </summary>
         private static DepthAlarmProxy _instance;
 
-        private readonly List<ISaAlarmSubscriber> _saAlarmAdapterList = new List<ISaAlarmSubscriber>();
+        private readonly List<ISaAlarmSubscriber> _saAlarmSubscribers = new List<ISaAlarmSubscriber>();
         
         private readonly DoubleParameter _maximumSignalValue = new DoubleParameter();
 
@@ -179,7 +179,7 @@ namespace Lornevia.ViewManagement.DepthAlarmProxy
         internal ISaAlarmAdapter GetSaAlarmAdapter(ISaAlarmSubscriber saAlarmSubscriber)
         {
             saAlarmSubscriber.SetupSubscription();
-            _saAlarmAdapterList.Add(saAlarmSubscriber);
+            _saAlarmSubscribers.Add(saAlarmSubscriber);
             return saAlarmSubscriber.SaAlarmAdapter;
         }
 
@@ -347,7 +347,7 @@ namespace Lornevia.ViewManagement.DepthAlarmProxy
             // Every subscriber ever handed out is re-bound, including the one behind the cached
             // adapter; the list only grows, so a subscriber is re-subscribed once per
             // registration.
-            foreach (var saAlarmSubscriber in _saAlarmAdapterList)
+            foreach (var saAlarmSubscriber in _saAlarmSubscribers)
             {
                 saAlarmSubscriber.ServerApplicationPrefix = remoteApplication.UniqueName;
                 saAlarmSubscriber.SetupSubscription();
