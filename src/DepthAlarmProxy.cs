@@ -329,9 +329,9 @@ namespace Lornevia.ViewManagement.DepthAlarmProxy
                 return;
             }
 
-            object pProcPublisher = null;
+            object processedDataPublisher = null;
             Guid iid = typeof(IProcessedDataPublisher).GUID;
-            ((IObjectServiceProvider)remoteApplication).QueryService(ref iid, ref pProcPublisher);
+            ((IObjectServiceProvider)remoteApplication).QueryService(ref iid, ref processedDataPublisher);
 
             // Alarm subscribers are re-pointed before the proxy set re-subscribes and before
             // ActiveSourceApplicationChanged fires, so listeners see alarms already bound to the
